@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+namespace branoria
+{
+	public class NoHelperEntry : Entry
+	{
+		public NoHelperEntry() {
+
+		}
+	}
+
+
+}
