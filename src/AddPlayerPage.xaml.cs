@@ -1,5 +1,4 @@
 using System;
-using Android.Views;
 
 using Xamarin.Forms;
 

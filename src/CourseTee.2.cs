@@ -8,16 +8,8 @@ namespace branoria
     /// A tee on one course, linked to it by CourseID. Its slope is shown in the tee's text and is
     /// stored as a double even though every seeded value is a whole number.
     /// </summary>
-    public class CourseTee
+    public partial class CourseTee
     {
-        public CourseTee() { }
-
-        [PrimaryKey, AutoIncrement]
-        public int ID { get; set; }
-        [Indexed]
-        public int CourseID { get; set; }
-
-        public string Name { get; set; }
         public double Slope { get; set; }
 
         public override string ToString()

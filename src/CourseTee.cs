@@ -2,7 +2,7 @@ using SQLite;
 
 namespace branoria
 {
-    public class CourseTee
+    public partial class CourseTee
     {
         public CourseTee()
         {

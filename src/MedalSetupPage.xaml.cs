@@ -1,4 +1,3 @@
-using Android.Database;
 using SQLite;
 using System.Linq;
 using Xamarin.Forms;

@@ -342,9 +342,13 @@ namespace branoria
 		{
 
 			foreach (var match in _currentMatches) {
-				// NassauPlayers and Settings are marked Ignore, so only the match's own columns
-				// are written here.
+				// NassauPlayers and Settings are marked Ignore, so UpdateWithChildren writes only
+				// the match's own columns; the settings and players are written by themselves.
 				Connection.UpdateWithChildren (match);
+				Connection.Update (match.Settings);
+				foreach (var player in match.NassauPlayers) {
+					Connection.Update (player);
+				}
 			}
 		}
 

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Color = Xamarin.Forms.Color;
-using xgco;
 
 namespace branoria
 {

@@ -8,16 +8,10 @@ namespace branoria
     /// A round on one course. It stores the course and selected tee by their IDs rather than as
     /// navigation properties.
     /// </summary>
-    public class Round
+    public partial class Round
     {
-        public Round() { }
-
-        [PrimaryKey, AutoIncrement]
-        public int ID { get; set; }
         public string Name { get; set; }
         public string Description { get; set; }
-        public DateTime Time { get; set; }
-        public int CourseID { get; set; }
         public int SelectedTeeID { get; set; }
         /// <summary>
         /// The hole play starts on, such as 10 for a back-nine start.

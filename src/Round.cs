@@ -4,7 +4,7 @@ using SQLite;
 namespace branoria
 {
     //Rounds are the golf outings
-    public class Round
+    public partial class Round
     {
         public Round()
         {

@@ -6,13 +6,11 @@ namespace branoria
     /// Holds one hole's scores for up to five players. The score columns are matched to a player by
     /// slot number.
     /// </summary>
-    public class RoundHole
+    public partial class RoundHole
     {
-        public RoundHole() { }
-
-        [PrimaryKey, AutoIncrement]
-        public int ID { get; set; }
-
+        /// <summary>
+        /// One row per hole per round.
+        /// </summary>
         [Indexed]
         public int RoundID { get; set; }
 

@@ -7,12 +7,8 @@ namespace branoria
     /// <summary>
     /// Joins a player to a round. Position is the player's place in the round.
     /// </summary>
-    public class RoundPlayer
+    public partial class RoundPlayer
     {
-        public RoundPlayer() { }
-
-        [PrimaryKey, AutoIncrement]
-        public int ID { get; set; }
         [Indexed]
         public int RoundID { get; set; }
         [ForeignKey(typeof(Player))]        
@@ -23,7 +19,6 @@ namespace branoria
         public List<InOrOutMatchPlayer> InOrOutMatchPlayers { get; set; }     
         public double RoundHandicap { get; set; }
         public bool PlusHandicap { get; set; }
-        public int Position { get; set; }
 
         public override string ToString()
         {

@@ -4,7 +4,7 @@ using SQLite;
 namespace branoria
 {
     //RoundPlayers are players and their scores from round
-    public class RoundPlayer
+    public partial class RoundPlayer
     {
         public RoundPlayer()
         {
@@ -12,10 +12,6 @@ namespace branoria
 
         [PrimaryKey, AutoIncrement]
         public int ID { get; set; }
-
-        public int RoundID { get; set; }
-
-        public int PlayerID { get; set; }
 
         /// <summary>
         /// Stores a copy of the name, so renaming the player later does not change past rounds.

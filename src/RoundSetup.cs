@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Plugin.CurrentActivity;
-using Android.Webkit;
 using System.Linq;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Android.Content.PM;
-using Android.Media;
 
 namespace branoria
 {

@@ -538,7 +538,7 @@ namespace branoria
 		/// For All, this returns 18 entries, front then back. matchHandicaps is only read by
 		/// OffLowestPlayer.
 		/// </summary>
-		public List<int> GetAdjustScores(RoundPlayer roundPlayer, HoleSet holeSet, HandicapMethods method, double matchHandicap, List<double> matchHandicaps)
+		public List<int> GetAdjustScores(RoundPlayer roundPlayer, HoleSet holeSet, HandicapMethods method, double matchHandicap, List<double> matchHandicaps = null)
 		{
 			if (holeSet == HoleSet.All)
 			{

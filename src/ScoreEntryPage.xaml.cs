@@ -1,4 +1,3 @@
-using GALVIVO.View;
 using System;
 using System.Collections.Generic;
 using System.Linq;

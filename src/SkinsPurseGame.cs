@@ -393,7 +393,7 @@ namespace branoria
                 {
                     // Hole index 17 is the eighteenth hole. There is no next hole to check, so its
                     // sole low scorer wins outright.
-                    if (CurrentSettings.ValidationMethod  == ValidationMethod.Validation_off || holeIndex == 17)
+                    if (CurrentSettings.ValidationMethod  == ValidationMethod.None || holeIndex == 17)
                     {
                         // the last hole cannot be validated, so its winner takes the skins
                         sortables[indexOfPlayer].skinsWon += skinScore;
