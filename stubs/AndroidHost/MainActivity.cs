@@ -1,5 +1,6 @@
 // Stand-in for the Android project's MainActivity: what Forms.Init and LoadApplication do, on the
 // host's own main thread.
+using System;
 using System.Globalization;
 using System.Threading;
 using branoria;
@@ -16,7 +17,7 @@ namespace AndroidHost
 
         /// <summary>
         /// Starts the app on the calling thread, which becomes its main thread. App.OnStart opens
-        /// the database in the personal folder ($HOME).
+        /// the database in the personal folder.
         /// </summary>
         public void OnCreate()
         {
@@ -29,6 +30,8 @@ namespace AndroidHost
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             DependencyService.Register<IInAppBilling, PlayStoreBilling>();
             Forms.Init(new Android.Content.Context("gsa.Android"));
+            // Android gives every app its personal folder; here it is $HOME/Documents.
+            Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
 
             App = new App();
             Renderer = new TextRenderer(App, mainThread);

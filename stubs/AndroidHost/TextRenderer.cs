@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Threading;
 using CocosSharp;
 using CocosSharp.Forms;
 using Xamarin.Forms;
@@ -52,6 +53,8 @@ namespace AndroidHost
         /// </summary>
         public void Settle()
         {
+            // Whoever calls, the work runs on the app's main thread.
+            SynchronizationContext.SetSynchronizationContext(mainThread);
             while (true)
             {
                 mainThread.RunUntilIdle(() =>
@@ -89,11 +92,12 @@ namespace AndroidHost
         /// </summary>
         public bool Execute(string line)
         {
+            SynchronizationContext.SetSynchronizationContext(mainThread);
             string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             string command = words[0].ToLowerInvariant();
             if (alerts.Count > 0 && command != "yes" && command != "no" && command != "quit")
             {
-                throw new InvalidOperationException("An alert waits for yes or no.");
+                throw new ArgumentException("An alert waits for yes or no.");
             }
             switch (command)
             {
@@ -211,7 +215,7 @@ namespace AndroidHost
                     lines.Add(Number(new Target { Set = value => search.Text = value }) + "search: " + search.Text);
                     break;
                 case Entry entry:
-                    lines.Add(enabled ? Number(new Target { Set = value => entry.Text = value }) + "entry: " + entry.Text : "(entry: " + entry.Text + ")");
+                    lines.Add(enabled && !entry.IsReadOnly ? Number(new Target { Set = value => entry.Text = value }) + "entry: " + entry.Text : "(entry: " + entry.Text + ")");
                     break;
                 case Switch toggle:
                     string state = toggle.IsToggled ? "on" : "off";

@@ -32,6 +32,7 @@ namespace branoria.Tests
         public void Dispose()
         {
             Host.Dispose();
+            Directory.Delete(home, true);
         }
 
         protected string Screen
@@ -72,6 +73,28 @@ namespace branoria.Tests
         protected void Answer(bool yes)
         {
             Do(yes ? "yes" : "no");
+        }
+
+        /// <summary>
+        /// From the main page, sets up a round on the course (and tee, when it has several) with
+        /// the players, and opens the Games page.
+        /// </summary>
+        protected void StartRound(string course, string tee, params string[] players)
+        {
+            Tap("New Round");
+            Tap("Select Course");
+            Tap(course);
+            if (tee != null)
+            {
+                Tap("Select Tee");
+                Tap(tee);
+            }
+            foreach (string player in players)
+            {
+                Tap("Add Player");
+                Tap(player);
+            }
+            Tap("Games");
         }
 
         protected T Game<T>(string name) where T : IGame
