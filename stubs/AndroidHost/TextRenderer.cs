@@ -291,15 +291,8 @@ namespace AndroidHost
                 case ViewCell viewCell:
                     string number = Number(target);
                     List<string> inner = Lines(viewCell.View, cell.IsEnabled);
-                    if (inner.Count == 1)
-                    {
-                        lines.Add(number + inner[0] + actions);
-                    }
-                    else
-                    {
-                        lines.Add(number.TrimEnd() + actions);
-                        lines.AddRange(inner.Select(x => "    " + x));
-                    }
+                    lines.Add(number + inner.FirstOrDefault() + actions);
+                    lines.AddRange(inner.Skip(1).Select(x => "    " + x));
                     break;
             }
             return lines;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using AndroidHost;
 using branoria;
+using Xamarin.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -95,6 +96,29 @@ namespace branoria.Tests
                 Tap(player);
             }
             Tap("Games");
+        }
+
+        /// <summary>
+        /// Scores every hole of the round in play: par plus each player's strokes over par.
+        /// </summary>
+        protected void ScoreRound(params int[] overPar)
+        {
+            RoundState round = App.ActiveRound;
+            for (int hole = 0; hole < 18; hole++)
+            {
+                for (int player = 0; player < overPar.Length; player++)
+                {
+                    round.SetScore(hole, player, round.Pars[hole] + overPar[player]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The test's own call that makes the store stand-in take payments.
+        /// </summary>
+        protected void StorePays()
+        {
+            ((PlayStoreBilling)DependencyService.Get<IInAppBilling>(DependencyFetchTarget.GlobalInstance)).AcceptPayments();
         }
 
         protected T Game<T>(string name) where T : IGame
