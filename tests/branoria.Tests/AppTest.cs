@@ -103,12 +103,20 @@ namespace branoria.Tests
         /// </summary>
         protected void ScoreRound(params int[] overPar)
         {
+            ScoreRound((hole, player) => overPar[player]);
+        }
+
+        /// <summary>
+        /// Scores every hole of the round in play: par plus overPar(hole, player).
+        /// </summary>
+        protected void ScoreRound(Func<int, int, int> overPar)
+        {
             RoundState round = App.ActiveRound;
             for (int hole = 0; hole < 18; hole++)
             {
-                for (int player = 0; player < overPar.Length; player++)
+                for (int player = 0; player < round.RoundPlayers.Count; player++)
                 {
-                    round.SetScore(hole, player, round.Pars[hole] + overPar[player]);
+                    round.SetScore(hole, player, round.Pars[hole] + overPar(hole, player));
                 }
             }
         }
