@@ -28,7 +28,8 @@ namespace branoria
     }
 
     /// <summary>
-    /// One player's Skins Hole result: Overall is the skins won, HoleByHole the skins of each hole.
+    /// One player's Skins Hole or Skins Purse result: Overall is the skins won, HoleByHole the
+    /// skins of each hole.
     /// </summary>
     public class SkinsHoleResultsDisplay
     {
@@ -37,11 +38,8 @@ namespace branoria
         public List<int> HoleByHole { get; set; }
     }
 
-    public class SkinsPurseResultsDisplay
+    public class SkinsPurseResultsDisplay : SkinsHoleResultsDisplay
     {
-        public int Overall { get; set; }
-        public int Total { get; set; }
-        public List<int> HoleByHole { get; set; }
     }
 
     public class SortableSkinsHolePlayer
@@ -52,12 +50,8 @@ namespace branoria
         public int Position { get; set; }
     }
 
-    public class SortableSkinsPursePlayer
+    public class SortableSkinsPursePlayer : SortableSkinsHolePlayer
     {
-        public InOrOutMatchPlayer InOutMatchPlayer { get; set; }
-        public int RoundPlayerId { get; set; }
-        public List<int> Scores { get; set; }
-        public int Position { get; set; }
         public int skinsWon;
     }
 }
