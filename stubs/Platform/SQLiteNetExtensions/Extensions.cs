@@ -12,6 +12,9 @@ namespace SQLiteNetExtensions.Extensions
 {
     public static class ReadOperations
     {
+        /// <summary>
+        /// The row with its related rows; their own relations are not read, as the app asks.
+        /// </summary>
         public static T GetWithChildren<T>(this SQLiteConnection conn, object pk, bool recursive = false) where T : new()
         {
             T element = conn.Get<T>(pk);
