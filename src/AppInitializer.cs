@@ -74,6 +74,8 @@ namespace branoria
 						newGamePurchaseStatus.Purchased = true;
 					}
 					App.Context.Connection.Insert(newGamePurchaseStatus);
+					// A new row's flag holds at once, so Medal stays purchased after a reset.
+					game.IsPurchased = newGamePurchaseStatus.Purchased;
 				}
 			}
 		}
