@@ -63,12 +63,12 @@ namespace CocosSharp
 
     public class CCScene : CCNode
     {
+        /// <summary>
+        /// A scene is made for the game view that will run it; nothing here draws, so it keeps none.
+        /// </summary>
         public CCScene(CCGameView gameView)
         {
-            GameView = gameView;
         }
-
-        public CCGameView GameView { get; private set; }
     }
 
     public class CCGameView
