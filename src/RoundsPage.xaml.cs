@@ -163,6 +163,8 @@ namespace branoria
         {
             observableRounds.Remove(rvm);
             App.Context.DeleteRound(rvm.Round.ID);
+            if (App.ActiveRound != null && App.ActiveRound.RoundId == rvm.Round.ID)
+                App.ActiveRound = null;
         }
 
         /// <summary>

@@ -57,6 +57,7 @@ namespace branoria
 						seedSetup.Seed();
 
 					});
+					App.ActiveRound = null;
 
 					this.activity.IsVisible = false;
 					this.activity.IsRunning = false;
