@@ -236,7 +236,7 @@ namespace branoria
         {
             foreach (InOrOutMatchPlayer matchPlayer in CurrentMatch.MatchPlayers)
             {
-                var roundPlayer = matchPlayer.RoundPlayer;
+                var roundPlayer = Connection.Table<RoundPlayer>().Where(x => x.ID == matchPlayer.RoundPlayerId).First();
                 matchPlayer.RoundPlayer = roundPlayer;
             }
         }

@@ -189,10 +189,9 @@ namespace branoria
 					var newMatch = GetGenericMatchAndSettings ();
 					newMatch.MatchOrder = matchOrder;
 					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamOneIndexArray [i, 0]], newMatch, 0);
-					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamOneIndexArray [i, 1]], newMatch, 1);
-					// Team membership comes from the teamIndex argument, not the order of adding:
-					// the first golfer of each pair is index 0 and the second index 1.
-					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamTwoIndexArray [i, 0]], newMatch, 0);
+					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamOneIndexArray [i, 1]], newMatch, 0);
+					// Team one is team index 0 and team two index 1, in the order of adding too.
+					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamTwoIndexArray [i, 0]], newMatch, 1);
 					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamTwoIndexArray [i, 1]], newMatch, 1);
 
 					var teamOne = roundState.RoundPlayers [teamOneIndexArray [i, 0]].Player.Initials + "/" + roundState.RoundPlayers [teamOneIndexArray [i, 1]].Player.Initials;
@@ -214,8 +213,8 @@ namespace branoria
 					var newMatch = GetGenericMatchAndSettings ();
 					newMatch.MatchOrder = matchOrder;
 					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamOneIndexArray [i, 0]], newMatch, 0);
-					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamOneIndexArray [i, 1]], newMatch, 1);
-					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamTwoIndexArray [i, 0]], newMatch, 0);
+					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamOneIndexArray [i, 1]], newMatch, 0);
+					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamTwoIndexArray [i, 0]], newMatch, 1);
 					AddNassauPlayerToMatchFromRoundPlayer (state.RoundPlayers [teamTwoIndexArray [i, 1]], newMatch, 1);
 
 					var teamOne = roundState.RoundPlayers [teamOneIndexArray [i, 0]].Player.Initials + "/" + roundState.RoundPlayers [teamOneIndexArray [i, 1]].Player.Initials;

@@ -35,6 +35,7 @@ namespace branoria
                     BackValue = _frontValue;
                     OverAllValue = _frontValue * 2;
                     FrontPressValue = _frontValue;
+                    BackPressValue = _frontValue;
                 }
             }
         }

@@ -90,6 +90,7 @@ namespace branoria
                 match.Settings.PressOption = defaultSettings.PressOption;
                 match.Settings.FrontPressValue = defaultSettings.FrontPressValue;
                 match.Settings.BackPressValue = defaultSettings.BackPressValue;
+                match.Settings.CloseoutValue = defaultSettings.CloseoutValue;
             }
             // Saves once, after every match has been updated.
             game.Save();

@@ -364,7 +364,7 @@ namespace branoria
 			//list of possible points by finishing position
 			List<int> playersPoints = new List<int>(){ 1, 3, 5, 7, 9 };
 			//list of possible points for a sweep
-			List<int> sweepPoints = new List<int>(){ 0, 0, 0, 9, 16, 25 };
+			List<int> sweepPoints = new List<int>(){ 0, 0, 4, 9, 16, 25 };
 
 			//order list by gross score - from high to low
 			List<OrderablePointPlayer> oPlayers = new List<OrderablePointPlayer>();
@@ -387,7 +387,7 @@ namespace branoria
 			bool isSweep = false;
 			if (CurrentSettings.HoleSweep == true)
 			{
-				//is 0 if number of players < 3
+				//is 0 if number of players < 2
 				OrderablePointPlayer par1 = oPlayers[holeScores.Count - 1];
 				OrderablePointPlayer par2 = oPlayers[holeScores.Count - 2];
 				// A sweep needs the lowest score to beat the next lowest by at least two strokes.
@@ -395,8 +395,8 @@ namespace branoria
 				if (par1.PlayerScore - par2.PlayerScore < -1)
 				{
 					isSweep = true;
-					// The sweep award is looked up by player count in sweepPoints, so with 3
-					// players the low score takes 9, with 4 it takes 16 and with 5 it takes 25.
+					// The sweep award is looked up by player count in sweepPoints, so with 2
+					// players the low score takes 4, with 3 it takes 9, with 4 16 and with 5 25.
 					// Six or more players would index past the end of the list.
 					par1.PlayerPoints = sweepPoints[holeScores.Count];
 					//set points for post sweep players

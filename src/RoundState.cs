@@ -465,16 +465,15 @@ namespace branoria
 		public string PlayerGrossScoreVersesPar(RoundPlayer rp)
 		{
 			int Score = GrossScoreForRoundPlayer(rp);
-			int playedThroughHole = PlayedThroughHole();
+			int position = GetRoundPlayerPositionById(rp.ID);
 
 			int parThrough = 0;
 
-			// Only holes fully scored by everyone count toward par. This keeps partial rounds
-			// comparable.
-			for (int i = 0; i < playedThroughHole; i++)
+			// Par counts the holes this player has scored, the same holes the score counts.
+			for (int i = 0; i < 18; i++)
 			{
-
-				parThrough += Pars[i];
+				if (_scoreGrid[i][position] != 0)
+					parThrough += Pars[i];
 			}
 
 			int VersesPar = Score - parThrough;
@@ -509,14 +508,15 @@ namespace branoria
 				Score += h;
 			}
 
-			int playedThroughHole = PlayedThroughHole();
+			int position = GetRoundPlayerPositionById(rp.ID);
 
 			int parThrough = 0;
 
-			for (int i = 0; i < playedThroughHole; i++)
+			// Unscored holes adjust to 0, so par counts only the holes this player has scored.
+			for (int i = 0; i < 18; i++)
 			{
-
-				parThrough += Pars[i];
+				if (_scoreGrid[i][position] != 0)
+					parThrough += Pars[i];
 			}
 
 			int VersesPar = Score - parThrough;

@@ -114,14 +114,14 @@ namespace branoria
 
                 try
                 {
-                    // If this throws, App.ActiveRound keeps its previous value, and the games
-                    // below initialise from that value.
+                    // If this throws, the error is shown and the round is not opened.
                     App.ActiveRound = new RoundState(selectedLocation);                    
 
                 }
                 catch (Exception ex)
                 {
                     this.DisplayAlert("Round init error.", ex.Message + Environment.NewLine + ex.StackTrace, "OK");
+                    return;
                 }
 
                 // Each game loads on its own, and a failure only sets that game's LoadedOK to

@@ -126,6 +126,10 @@ namespace branoria.Tests
             PointGameResultsDisplay ed = point.GetPointResultsForPlayer(Player(2));
             Assert.Equal(1, ed.Points);
             Assert.Equal(-15, ed.Value);
+
+            // Two players: Alan's sweep takes all 4 points of the hole, and the tie shares them.
+            point.CurrentMatch.MatchPlayers[2].InMatch = false;
+            Assert.Equal(new[] { 4, 2 }, point.GetPointResultsForPlayer(Player(0)).HoleByHole.Take(2));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace branoria.Tests
@@ -117,6 +118,9 @@ namespace branoria.Tests
         {
             NassauMatch match = Match(6, NassauType.FrontBackOverall, PressOption.None);
             match.Settings.ScoringStyle = style;
+            // Alan and Brian are team 0, Ed and Johnny team 1, as stored.
+            var players = App.Context.Connection.Table<NassauMatchPlayer>().Where(x => x.NassauMatchId == match.ID).ToList();
+            Assert.Equal(new[] { 0, 0, 1, 1 }, players.Select(x => x.TeamIndex));
             // Strokes over par of Alan, Brian (team A), Ed and Johnny (team B), in turn by hole:
             // A's low wins but its high loses and its total loses; the lows tie and A's high wins;
             // A's low wins, its high loses and the totals tie.

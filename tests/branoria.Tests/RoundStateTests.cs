@@ -42,6 +42,9 @@ namespace branoria.Tests
             // Play stops at the first hole someone has not scored.
             round.SetScore(5, 2, 0);
             Assert.Equal(5, round.PlayedThroughHole());
+            // Against par, each player counts the holes he has scored.
+            Assert.Equal("+18", round.PlayerGrossScoreVersesPar(alan));
+            Assert.Equal("+15", round.PlayerNetScoreVersesPar(alan));
         }
 
         [Fact]
