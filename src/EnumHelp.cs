@@ -15,10 +15,9 @@ namespace branoria
         /// </summary>
         public static string GetDescription(Type enumType, string item)
         {
-            var x = enumType.GetMember(item.ToString());
-            var z = x[0].GetCustomAttributes(typeof(DescriptionAttribute), false);
-            var e = ((DescriptionAttribute)z[0]).Description;
-            return e;
+            var members = enumType.GetMember(item);
+            var attributes = members[0].GetCustomAttributes(typeof(DescriptionAttribute), false);
+            return ((DescriptionAttribute)attributes[0]).Description;
         }
     }
 

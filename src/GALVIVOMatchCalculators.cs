@@ -172,7 +172,7 @@ namespace branoria
 
                     // put closeouts in array
                     closeoutArray.Add(res.Results[res.Results.Count - 1]);
-                    closeoutPressValueArray.Add((double)res.BetValue);
+                    closeoutPressValueArray.Add(res.BetValue);
                 }
             }
 

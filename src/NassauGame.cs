@@ -309,8 +309,7 @@ namespace branoria
 
 			// This replaces the list, so earlier in-memory matches are dropped; NassauPlayers and
 			// Settings are ignored columns and must be reattached from their own tables below.
-			var _matches = Connection.Table<NassauMatch> ().Where (x => x.RoundId == state.RoundId);
-			_currentMatches = _matches.ToList();
+			_currentMatches = Connection.Table<NassauMatch> ().Where (x => x.RoundId == state.RoundId).ToList();
 
 			//Load SETTINGS
 			var settings = Connection.Table<NassauSettings> ().Select(x => x); 
@@ -323,8 +322,8 @@ namespace branoria
 				match.Settings = matchSetting;
 
 				//load the players
-				var dmnPlayes = Connection.Table<NassauMatchPlayer> ().Where (x => x.NassauMatchId == match.ID).ToList ();
-				foreach (var player in dmnPlayes) {
+				var nassauPlayers = Connection.Table<NassauMatchPlayer> ().Where (x => x.NassauMatchId == match.ID).ToList ();
+				foreach (var player in nassauPlayers) {
 					match.NassauPlayers.Add (player);
 				}
 			}

@@ -26,7 +26,7 @@ namespace branoria
         public double TeeSlope { get; set; }
         public List<RoundPlayer> RoundPlayers { get; set; }
         public bool RecalculateRoundHandicaps { get; set; }
-        public bool ShuffleHandicpas { get; set; }
+        public bool ShuffleHandicaps { get; set; }
 
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace branoria
             r.CourseID = CourseId;
             r.StartingHole = StartingHole;
             r.SelectedTeeID = TeeId;
-            r.ShuffleHandicaps = ShuffleHandicpas;
+            r.ShuffleHandicaps = ShuffleHandicaps;
             int roundId = App.Context.SaveRound(r);
             for(int i=0; i<RoundPlayers.Count; i++)
             {

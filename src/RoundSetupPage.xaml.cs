@@ -134,7 +134,7 @@ namespace branoria
                 foreach (RoundPlayer rp in App.RoundSetup.RoundPlayers)
                 {
                     Player player = App.Context.GetPlayer(rp.PlayerID);
-                    rp.RoundHandicap = Math.Round(((double)App.RoundSetup.TeeSlope / (double)(113)) * (double)player.HandicapIndex);
+                    rp.RoundHandicap = Math.Round(App.RoundSetup.TeeSlope / 113 * player.HandicapIndex);
                 }
             }
             TableSection course = new TableSection() { Title = "Course" };
@@ -213,7 +213,7 @@ namespace branoria
 
             if (App.RoundSetup.StartingHole != 0)
             {
-                if (App.RoundSetup.ShuffleHandicpas)
+                if (App.RoundSetup.ShuffleHandicaps)
                 {
                     startingHole += " (Reordered Handicaps)";
                 }

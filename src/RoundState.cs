@@ -666,10 +666,10 @@ namespace branoria
 			// This sorts the caller's list in place. The list must not be empty.
 			matchHandicaps.Sort();
 
-			double loweset = matchHandicaps[0];
+			double lowest = matchHandicaps[0];
 			// Strokes equal the truncated gap to the lowest handicap, in either direction. With
 			// 12.6 against a lowest of 4.2, (int)(-8.4) gives 8, so holes indexed 1 to 8 get -1.
-			int diff = (int)(loweset - matchHandicap);
+			int diff = (int)(lowest - matchHandicap);
 			if (diff < 0) { diff *= -1; }
 
 			for (int i = startHole; i < startHole + 9; i++)

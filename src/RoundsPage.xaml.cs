@@ -170,7 +170,7 @@ namespace branoria
         /// <summary>
         /// This prepares a new setup from this round's course, tee, starting hole and players, with
         /// the time reset to now. The players are fresh RoundPlayer objects without a RoundID, so
-        /// the stored players of the old round are not reused. ShuffleHandicpas is not copied and
+        /// the stored players of the old round are not reused. ShuffleHandicaps is not copied and
         /// stays false.
         /// </summary>
         public void ReTee(RoundViewModel rvm)

@@ -346,11 +346,11 @@ namespace branoria
 
                             if (CurrentSettings.ValidationMethod == ValidationMethod.GrossParOrBetter)
                             {
-                                RoundPlayer theplayery = roundState.RoundPlayers.Where(x => x.ID == sortables[indexOfPlayer].RoundPlayerId).First();
+                                RoundPlayer winningRoundPlayer = roundState.RoundPlayers.Where(x => x.ID == sortables[indexOfPlayer].RoundPlayerId).First();
                                 // Gross scores are taken with HandicapMethods.None and handicap 0,
                                 // so no strokes are applied here. This differs from the net check
                                 // below, which uses the adjusted scores.
-                                var grossScores = roundState.GetAdjustScores(theplayery, HoleSet.All, HandicapMethods.None, 0, null);
+                                var grossScores = roundState.GetAdjustScores(winningRoundPlayer, HoleSet.All, HandicapMethods.None, 0, null);
                                 int nextHoleGrossScore = grossScores[overallHole + 1];
                                 if (nextHoleGrossScore <= roundState.Pars[overallHole + 1])
                                     validationShows = true;
@@ -358,8 +358,7 @@ namespace branoria
 
                             if (CurrentSettings.ValidationMethod == ValidationMethod.NetParOrBetter)
                             {
-                                var scoresy = sortables[indexOfPlayer].Scores;
-                                int nextHoleScore = scoresy[overallHole + 1];
+                                int nextHoleScore = scores[overallHole + 1];
                                 if (nextHoleScore <= roundState.Pars[overallHole + 1])
                                     validationShows = true;
                             }

@@ -28,8 +28,7 @@ namespace branoria
             // The list is comma-separated and indexed from 0. A missing index or a non-numeric
             // entry throws.
             string[] strVals = HoleValues.Split(',');
-            double dVal = Double.Parse(strVals[hole]);
-            return dVal;
+            return Double.Parse(strVals[hole]);
         }
 
     }

@@ -530,7 +530,7 @@ namespace branoria
             {
 
                 // share of all skins won by this player
-                double oneSkinValue = (double)playerSkinsWon / (double)total;
+                double oneSkinValue = (double)playerSkinsWon / total;
 
                 // total buyin for one player
                 double onePlayer = CurrentSettings.BuyInAmount;

@@ -28,17 +28,17 @@ namespace branoria
                     bool answer = await DisplayAlert("Reorder Handicaps Option", "A starting hole other than 1 was selected.  Would you like to reorder the handicaps (odd on first 9, even on second 9) with ranking preserved?", "Yes", "No");
                     if (answer == true)
                     {
-                        App.RoundSetup.ShuffleHandicpas = true;
+                        App.RoundSetup.ShuffleHandicaps = true;
                     }
                     else
                     {
-                        App.RoundSetup.ShuffleHandicpas = false;
+                        App.RoundSetup.ShuffleHandicaps = false;
                     }
                     App.RoundSetup.StartingHole = selectedHole - 1;
                 }
                 else
                 {
-                    App.RoundSetup.ShuffleHandicpas = false;
+                    App.RoundSetup.ShuffleHandicaps = false;
                     App.RoundSetup.StartingHole = selectedHole - 1;
                 }
                 await Navigation.PopAsync();
